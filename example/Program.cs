@@ -24,8 +24,9 @@ public static class Host
         string line;
         while ((line = Console.ReadLine()?.Trim()) != null && line != "quit")
         {
+            var key = KeyCode.None;
             if (line == "start") Fight.GameStart();
-            else if (line == "esc") { Frame(KeyCode.Escape); Console.WriteLine(Status()); continue; }
+            else if (line == "esc") key = KeyCode.Escape;
             else if (line.Length == 2 && "ulp".Contains(line[0]) && "12".Contains(line[1]))
             {
                 int side = line[1] - '0';
@@ -35,7 +36,7 @@ public static class Host
             }
             else if (float.TryParse(line, out float seconds)) Wait(seconds);
             else { Console.WriteLine("unknown move: " + line); continue; }
-            Frame();
+            Frame(key);
             Console.WriteLine(Status());
         }
     }
