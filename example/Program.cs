@@ -172,7 +172,7 @@ public static class Host
         return GameObject.FindGameObjectsWithTag("Enemy" + side).FirstOrDefault(Jumping);
     }
 
-    static bool Jumping(GameObject enemy)
+    public static bool Jumping(GameObject enemy)
     {
         return enemy.GetComponent<Animation>().IsPlaying("Enemy_Attack_" + enemy.GetComponent<SC_Enemy>().State + "_01");
     }

@@ -111,7 +111,7 @@ public class GameTests
         {
             var state = enemy.GetComponent<SC_Enemy>().State;
             Assert.Contains(state, new[] { "Upper", "Lower" });
-            Assert.True(Plays(enemy, "Enemy_Attack_" + state + "_01"));
+            Assert.True(Host.Jumping(enemy));
             Assert.NotNull(enemy.GetComponent<SC_Enemy>().GameManager);
         }
         Assert.Single(GameObject.FindGameObjectsWithTag("Enemy1"));
@@ -198,7 +198,7 @@ public class GameTests
         Host.GetThrough(2);
         Assert.Equal(1, MonoBehaviourSingleton<GooglePlayGame>.instance.boardScore);
         Assert.True(Plays(dying, "Enemy_Die_" + dying.GetComponent<SC_Enemy>().State + "_01"));
-        Assert.False(Plays(frozen, "Enemy_Attack_" + frozen.GetComponent<SC_Enemy>().State + "_01"));
+        Assert.False(Host.Jumping(frozen));
         // Results during the pause are dropped.
         Host.Fight.SetHitResult(1, "Ninja1", 1);
         frozen.SendMessage("EnemyDefeat");
