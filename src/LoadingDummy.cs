@@ -7,11 +7,9 @@ public class LoadingDummy : MonoBehaviour {
 	IEnumerator Start () {
 		// Only iPhone waits three seconds first; other platforms load "tset" at once.
 		if (Application.platform == RuntimePlatform.IPhonePlayer){
-			float seconds = 3;
-			yield return new WaitForSeconds(seconds);	
+			yield return new WaitForSeconds(3);
 		}
-		string levelName = "tset";
-		Application.LoadLevel(levelName);
+		Application.LoadLevel("tset");
 	}
 	
 	// Update is called once per frame
