@@ -36,9 +36,9 @@ public class GameLoading : MonoBehaviour {
 		while(true){
 			if(bannerShow == false){
 				bannerShow = true;
-				bannerSystem.GetComponent<BannerSystem>().Show((System.Action)(() => {
+				bannerSystem.GetComponent<BannerSystem>().Show(() => {
 					bannerExit = true;
-				}));		
+				});		
 			}
 			if(bannerExit == true){
 				break;
