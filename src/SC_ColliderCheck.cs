@@ -24,9 +24,9 @@ public class SC_ColliderCheck : MonoBehaviour {
 		if(gameObject.tag == "Enemy1" || gameObject.tag == "Enemy2")
 		{
 
-			if((col).tag == "Ninja2")
+			if(col.tag == "Ninja2")
 			{
-				PlayerState= (col).GetComponent<SC_ColliderCheck>().Target.GetComponent<SC_Player>().State;
+				PlayerState= col.GetComponent<SC_ColliderCheck>().Target.GetComponent<SC_Player>().State;
 				// A kill needs the strike height to match the enemy's height: AttackUpper with
 				// Upper, AttackLower with Lower.
 				if(PlayerState == "AttackUpper" && Target.GetComponent<SC_Enemy>().State == "Upper")
@@ -38,9 +38,9 @@ public class SC_ColliderCheck : MonoBehaviour {
 					Target.GetComponent<SC_Enemy>().Die("Ninja2");
 				}	
 			}
-			else if((col).tag == "Ninja1")
+			else if(col.tag == "Ninja1")
 			{
-				PlayerState= (col).GetComponent<SC_ColliderCheck>().Target.GetComponent<SC_Player>().State;
+				PlayerState= col.GetComponent<SC_ColliderCheck>().Target.GetComponent<SC_Player>().State;
 
 				if(PlayerState == "AttackUpper" &&  Target.GetComponent<SC_Enemy>().State == "Upper")
 				{
