@@ -91,7 +91,7 @@ public class SC_GameManagerFight : MonoBehaviour
                 // Level n waits ListEnemyTimeTable[n-1] before the next tick. Past the end, the
                 // last entry is reused. With 3 entries, level 5 gives idx 2. The table needs at
                 // least one entry.
-                var idx = (Levels - 1);
+                var idx = Levels - 1;
                 if (ListEnemyTimeTable.Length <= idx)
                 {
                     idx = ListEnemyTimeTable.Length - 1;
