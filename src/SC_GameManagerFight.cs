@@ -245,7 +245,7 @@ public class SC_GameManagerFight : MonoBehaviour
                 Ninja2.GetComponent<SC_Player>().DefeatAction();
                 RoundEnd("Ninja1");
             }
-            else if (player1Result == 1 && player1Result == 1)
+            else if (player1Result == 1 && player2Result == 1)
             {
                 DebugObject.GetComponent<SC_Text>().Message = " BothWin";
                 hitLevel++;
