@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine, UnityEngine.UI, UnityEngine.SceneManagement): only the
-// members the game's scripts, the new classes and the host call. Engine.Step is the frame the host
+// members the game's scripts and the host call. Engine.Step is the frame the host
 // runs. No rendering, physics, animation curves or sound: the host sends the events those would cause.
 using System;
 using System.Collections;

@@ -8,7 +8,7 @@ using Xunit;
 // The engine stand-in is static state: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The jobs, run through the example's scenes and moves.</summary>
+/// <summary>The game, run through the example's scenes and moves.</summary>
 public class GameTests
 {
     static GoogleAdmob Admob { get { return MonoBehaviourSingleton<GoogleAdmob>.instance; } }
